@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
-using Syncfusion.XForms.BarcodeGenerator;
 using ZXing.Net.Mobile.Forms;
 
 namespace GALRERIO.Views

@@ -3,7 +3,6 @@ using System.Net.Http;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
 using System.Net.Http.Headers;
-using ZXing.Mobile;
 using System;
 using System.Net.Http.Headers;
 using Xamarin.Forms.Xaml;
@@ -16,7 +15,6 @@ using Xamarin.Essentials;
 using System;
 
 using Xamarin.Forms;
-using GALRERIO.CustomControl;
 using GALRERIO.Services;
 using GALRERIO.Models;
 

@@ -1,4 +1,3 @@
-using GALRERIO.Constants;
 using GALRERIO.Models;
 using GALRERIO.ViewModels;
 using Xamarin.Forms;

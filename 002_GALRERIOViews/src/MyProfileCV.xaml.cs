@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using GALRERIO.Services;
 using GALRERIO.Models;
-using GALRERIO.GRMHLookUp;
 using ZXing.Net.Mobile.Forms;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -218,7 +217,7 @@ namespace GALRERIO.Views
             }
             else
             {
-                await (Application.Current.MainPage as MasterDetailPage).Navigation.PushModalAsync(new Views.WebView(mURL));
+                await (Application.Current.MainPage as MasterDetailPage).Navigation.PushModalAsync(new Views.WebViewStack(mURL));
             }
         }
 

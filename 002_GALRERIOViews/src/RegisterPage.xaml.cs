@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
-using GALRERIO.Controls;
 using GALRERIO.BottomBorderEntryEffect;
 using GALRERIO.Models;
 using GALRERIO.Services;

@@ -5,14 +5,11 @@ using System;
 using Xamarin.Forms;
 using GALRERIO;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Plugin.Connectivity;
 using ZXing.Net.Mobile.Forms;
-using ZXing.Mobile;
 using Xamarin.Forms.Xaml;
 using ZXing;
 using ZXing.Common;
-using Syncfusion.SfTabView.XForms;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Newtonsoft.Json;
@@ -21,8 +18,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
-using GALRERIO.Models.Result;
-using static GALRERIO.Models.Menu;
 using Syncfusion.SfBarcode.XForms;
 
 namespace GALRERIO.Views

@@ -13,6 +13,26 @@ namespace GALRERIO.Views
 {
     public partial class RegisterPageSignUpDetail : ContentPage
     {
+        private MemberProfile _memberProfile;
+
+        public RegisterPageSignUpDetail(MemberProfile memberProfile)
+        {
+            InitializeComponent();
+
+            _memberProfile = memberProfile;
+
+            // International members type religion, race, state and country; the others pick them.
+            bool isInternational = _memberProfile.MemberSegment == "BP International" || _memberProfile.MemberSegment == "Int. Patient";
+            Picker_Religion.IsVisible = !isInternational;
+            Entry_ReligionInt.IsVisible = isInternational;
+            Picker_Race.IsVisible = !isInternational;
+            Entry_RaceInt.IsVisible = isInternational;
+            Picker_State.IsVisible = !isInternational;
+            Entry_StateInt.IsVisible = isInternational;
+            Entry_Country.IsVisible = !isInternational;
+            Entry_CountryInt.IsVisible = isInternational;
+        }
+
         /// <summary>
         /// Checks run in screen order and stop at the first failure, so the user sees one alert per
         /// tap. Each alert is in Indonesian when Settings.AppLanguage is "BI" and in English

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
 using GALRERIO.Services;
 using GALRERIO.ViewModels;
-using GALRERIO.Models.ModelPatientDetailsResp.Data;
 
 namespace GALRERIO.Views
 {

@@ -10,6 +10,75 @@ namespace GALRERIO.Views.DetailViews
 {
     public partial class MyProfileFamilyAddEdit : ContentPage
     {
+        private MemberProfileFamily _memberProfileFamily;
+
+        public MyProfileFamilyAddEdit(MemberProfileFamily memberProfileFamily, string addEditMode)
+        {
+            InitializeComponent();
+
+            _memberProfileFamily = memberProfileFamily;
+
+            if (Helpers.Settings.AppLanguage == "BI")
+            {
+                Title = "Profil Anggota keluargaku";
+                Lbl_ProfileDetail.Text = "Detail Profil";
+                Lbl_Attachment.Text = "Paspor";
+            }
+
+            var attachmentTapped = new TapGestureRecognizer();
+            attachmentTapped.Tapped += (s, e) => { Navigation.PushAsync(new MyProfileFamilyAttachNRIC(_memberProfileFamily, addEditMode)); };
+            Lbl_Attachment.GestureRecognizers.Add(attachmentTapped);
+
+            // International members type religion, race, state and country; the others pick them.
+            bool isInternational = Helpers.Settings.MemberSegment == "BP International" || Helpers.Settings.MemberSegment == "Int. Patient";
+            Picker_Religion.IsVisible = !isInternational;
+            Entry_ReligionInt.IsVisible = isInternational;
+            Picker_Race.IsVisible = !isInternational;
+            Entry_RaceInt.IsVisible = isInternational;
+            Picker_State.IsVisible = !isInternational;
+            Entry_StateInt.IsVisible = isInternational;
+            Entry_Country.IsVisible = !isInternational;
+            Entry_CountryInt.IsVisible = isInternational;
+
+            // "Add" keeps the form empty; "Edit" shows the member's fields and offers Delete.
+            if (addEditMode == "Edit")
+            {
+                Btn_Delete.IsVisible = true;
+
+                Picker_IdentificationType.SelectedItem = _memberProfileFamily.IdentificationType;
+                Entry_ICPassportNumber.Text = _memberProfileFamily.ICPassportNumber;
+                Entry_MRN.Text = _memberProfileFamily.MRNNo;
+                Picker_Salutation.SelectedItem = _memberProfileFamily.Salutation;
+                Picker_Gender.SelectedItem = _memberProfileFamily.Gender;
+                Entry_MemberName.Text = _memberProfileFamily.MemberName;
+                Picker_MaritalStatus.SelectedItem = _memberProfileFamily.MaritalStatus;
+                if (isInternational)
+                {
+                    Entry_ReligionInt.Text = _memberProfileFamily.Religion;
+                    Entry_RaceInt.Text = _memberProfileFamily.Race;
+                    Entry_StateInt.Text = _memberProfileFamily.State;
+                    Entry_CountryInt.Text = _memberProfileFamily.Country;
+                }
+                else
+                {
+                    Picker_Religion.SelectedItem = _memberProfileFamily.Religion;
+                    Picker_Race.SelectedItem = _memberProfileFamily.Race;
+                    Picker_State.SelectedItem = _memberProfileFamily.State;
+                }
+                Picker_Nationality.SelectedItem = _memberProfileFamily.Nationality;
+                Entry_MobileNo.Text = _memberProfileFamily.MobileNo;
+                Entry_Email.Text = _memberProfileFamily.EmailAddress;
+                Entry_Address1.Text = _memberProfileFamily.Address1;
+                Entry_Address2.Text = _memberProfileFamily.Address2;
+                Entry_Address3.Text = _memberProfileFamily.Address3;
+                Entry_Postcode.Text = _memberProfileFamily.PostCode;
+                Entry_City.Text = _memberProfileFamily.City;
+                Entry_Occupation.Text = _memberProfileFamily.Occupation;
+                Entry_OccupationCompany.Text = _memberProfileFamily.OccupationCompany;
+                DatePicker_DOB.Date = _memberProfileFamily.DOB;
+            }
+        }
+
         /// <summary>
         /// Validation runs field by field in screen order and stops at the first missing value, so
         /// the user sees one alert per attempt. Any value other than "BI" for AppLanguage falls

@@ -85,14 +85,14 @@ namespace GALRERIO.Views.Menu
                 {
                     Application.Current.MainPage = new MasterDetail
                     {
-                        Detail = new NavigationPage(new MyAppointment())
+                        Detail = new NavigationPage(new MyAppointmentTabPage())
                     };
                 }
                 else if (Device.RuntimePlatform == "iOS")
                 {
                     Application.Current.MainPage = new MasterDetail
                     {
-                        Detail = new NavigationPage(new MyAppointment())
+                        Detail = new NavigationPage(new MyAppointmentTabPage())
                     };
                 }
             }
@@ -143,14 +143,14 @@ namespace GALRERIO.Views.Menu
             {
                 Application.Current.MainPage = new MasterDetail
                 {
-                    Detail = new NavigationPage(new MyAppointment())
+                    Detail = new NavigationPage(new MyAppointmentTabPage())
                 };
             }
             else if (Device.RuntimePlatform == "iOS")
             {
                 Application.Current.MainPage = new MasterDetail
                 {
-                    Detail = new NavigationPage(new MyAppointment())
+                    Detail = new NavigationPage(new MyAppointmentTabPage())
                 };
             }
         }

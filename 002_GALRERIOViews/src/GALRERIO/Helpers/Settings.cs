@@ -544,5 +544,220 @@ namespace GALRERIO.Helpers
             get { return CrossSettings.Current.GetValueOrDefault<string>(PlainTextStatement.strPatientType_Adult, ""); }
             set { CrossSettings.Current.AddOrUpdateValue<string>(PlainTextStatement.strPatientType_Adult, value); }
         }
+
+        //App Start, Member and Web Links
+        static public string WebAPIURL
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strWebAPIURL, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strWebAPIURL, value); }
+        }
+
+        static public string AccessOnOff
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strAccessOnOff, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strAccessOnOff, value); }
+        }
+
+        static public DateTime AccessTokenExpiration
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<DateTime>(globalComponents.strAccessTokenExpiration); }
+            set { CrossSettings.Current.AddOrUpdateValue<DateTime>(globalComponents.strAccessTokenExpiration, value); }
+        }
+
+        static public string MemberName
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strMemberName, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strMemberName, value); }
+        }
+
+        static public string MRNNo
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strMRNNo, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strMRNNo, value); }
+        }
+
+        static public string MemberSegment
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strMemberSegment, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strMemberSegment, value); }
+        }
+
+        static public string IntegrationID
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strIntegrationID, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strIntegrationID, value); }
+        }
+
+        static public string DontUseWebview
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strDontUseWebview, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strDontUseWebview, value); }
+        }
+
+        static public string EMOSURL
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strEMOSURL, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strEMOSURL, value); }
+        }
+
+        static public string MedicalReportRequest
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strMedicalReportRequest, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strMedicalReportRequest, value); }
+        }
+
+        static public string HospitalFacilitiesURL
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strHospitalFacilitiesURL, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strHospitalFacilitiesURL, value); }
+        }
+
+        static public string InvalidWebURL
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strInvalidWebURL, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strInvalidWebURL, value); }
+        }
+
+        static public string NewAnnouncementID
+        {
+            get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strNewAnnouncementID, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strNewAnnouncementID, value); }
+        }
+
+        //Settings keys
+        public static class globalComponents
+        {
+            public const string strEmailAddress = "globalComponents.EmailAddress";
+            public const string strUsername = "globalComponents.Username";
+            public const string strPassword = "globalComponents.Password";
+            public const string strAccessToken = "globalComponents.AccessToken";
+            public const string strAccessTokenExpireDate = "globalComponents.AccessTokenExpireDate";
+            public const string strAppLanguage = "globalComponents.AppLanguage";
+            public const string strTabViewSelected = "globalComponents.TabViewSelected";
+            public const string strMyFirstLaunch = "globalComponents.MyFirstLaunch";
+            public const string strLoginFirstLaunch = "globalComponents.LoginFirstLaunch";
+            public const string strDateWrap = "globalComponents.DateWrap";
+            public const string strWebAPIURL = "globalComponents.WebAPIURL";
+            public const string strAccessOnOff = "globalComponents.AccessOnOff";
+            public const string strAccessTokenExpiration = "globalComponents.AccessTokenExpiration";
+            public const string strMemberName = "globalComponents.MemberName";
+            public const string strMRNNo = "globalComponents.MRNNo";
+            public const string strMemberSegment = "globalComponents.MemberSegment";
+            public const string strIntegrationID = "globalComponents.IntegrationID";
+            public const string strDontUseWebview = "globalComponents.DontUseWebview";
+            public const string strEMOSURL = "globalComponents.EMOSURL";
+            public const string strMedicalReportRequest = "globalComponents.MedicalReportRequest";
+            public const string strHospitalFacilitiesURL = "globalComponents.HospitalFacilitiesURL";
+            public const string strInvalidWebURL = "globalComponents.InvalidWebURL";
+            public const string strNewAnnouncementID = "globalComponents.NewAnnouncementID";
+        }
+
+        public static class MyProfile
+        {
+            public const string strMember_ICPassportNumber = "MyProfile.Member_ICPassportNumber";
+            public const string strMember_DOB = "MyProfile.Member_DOB";
+            public const string strMember_Gender = "MyProfile.Member_Gender";
+            public const string strMember_Title = "MyProfile.Member_Title";
+            public const string strMember_Nationality = "MyProfile.Member_Nationality";
+            public const string strMember_ICName = "MyProfile.Member_ICName";
+            public const string strMember_Race = "MyProfile.Member_Race";
+            public const string strMember_MaritalStatus = "MyProfile.Member_MaritalStatus";
+            public const string strMember_Religion = "MyProfile.Member_Religion";
+            public const string strMember_Occupation = "MyProfile.Member_Occupation";
+            public const string strMember_OccupationCompany = "MyProfile.Member_OccupationCompany";
+            public const string strMember_Height = "MyProfile.Member_Height";
+            public const string strMember_Weight = "MyProfile.Member_Weight";
+            public const string strMember_ICFrontImage = "MyProfile.Member_ICFrontImage";
+            public const string strMember_ICBackImage = "MyProfile.Member_ICBackImage";
+            public const string strMember_PassportFrontImage = "MyProfile.Member_PassportFrontImage";
+            public const string strMember_Phone = "MyProfile.Member_Phone";
+            public const string strMember_MailingAddress = "MyProfile.Member_MailingAddress";
+        }
+
+        public static class FamilyProfile
+        {
+            public const string strParentICPassportNumber = "FamilyProfile.ParentICPassportNumber";
+            public const string strFamily_ICPassportNumber = "FamilyProfile.Family_ICPassportNumber";
+            public const string strFamily_DOB = "FamilyProfile.Family_DOB";
+            public const string strFamily_Gender = "FamilyProfile.Family_Gender";
+            public const string strFamily_Nationality = "FamilyProfile.Family_Nationality";
+            public const string strFamily_ICName = "FamilyProfile.Family_ICName";
+            public const string strFamily_Race = "FamilyProfile.Family_Race";
+            public const string strFamily_MaritalStatus = "FamilyProfile.Family_MaritalStatus";
+            public const string strFamily_Relationship = "FamilyProfile.Family_Relationship";
+            public const string strFamily_Religion = "FamilyProfile.Family_Religion";
+            public const string strFamily_Occupation = "FamilyProfile.Family_Occupation";
+            public const string strFamily_OccupationCompany = "FamilyProfile.Family_OccupationCompany";
+            public const string strFamily_ICFrontImage = "FamilyProfile.Family_ICFrontImage";
+            public const string strFamily_ICBackImage = "FamilyProfile.Family_ICBackImage";
+            public const string strFamily_PassportFrontImage = "FamilyProfile.Family_PassportFrontImage";
+            public const string strFamily_BabyFrontIC = "FamilyProfile.Family_BabyFrontIC";
+            public const string strFamily_BabyBackIC = "FamilyProfile.Family_BabyBackIC";
+            public const string strFamily_Height = "FamilyProfile.Family_Height";
+            public const string strFamily_Weight = "FamilyProfile.Family_Weight";
+            public const string strIsFamilyFormActive = "FamilyProfile.IsFamilyFormActive";
+            public const string strMember_FamilyStatus = "FamilyProfile.Member_FamilyStatus";
+        }
+
+        public static class NokProfile
+        {
+            public const string strNok_ICPassportNumber = "NokProfile.Nok_ICPassportNumber";
+            public const string strNok_Nationality = "NokProfile.Nok_Nationality";
+            public const string strNok_ICName = "NokProfile.Nok_ICName";
+            public const string strNok_Relationship = "NokProfile.Nok_Relationship";
+            public const string strNok_MemberType = "NokProfile.Nok_MemberType";
+            public const string strNok_Phone = "NokProfile.Nok_Phone";
+            public const string strNok_Home = "NokProfile.Nok_Home";
+            public const string strNok_MailingAddress = "NokProfile.Nok_MailingAddress";
+            public const string strNok_Followup = "NokProfile.Nok_Followup";
+            public const string strIsNokFormActive = "NokProfile.IsNokFormActive";
+        }
+
+        public static class NewPatientProfile
+        {
+            public const string strNewPatient_ICPassportNumber = "NewPatientProfile.NewPatient_ICPassportNumber";
+            public const string strNewPatient_DOB = "NewPatientProfile.NewPatient_DOB";
+            public const string strNewPatient_Gender = "NewPatientProfile.NewPatient_Gender";
+            public const string strNewPatient_Title = "NewPatientProfile.NewPatient_Title";
+            public const string strNewPatient_Nationality = "NewPatientProfile.NewPatient_Nationality";
+            public const string strNewPatient_ICName = "NewPatientProfile.NewPatient_ICName";
+            public const string strNewPatient_Race = "NewPatientProfile.NewPatient_Race";
+            public const string strNewPatient_Relationship = "NewPatientProfile.NewPatient_Relationship";
+            public const string strNewPatient_MaritalStatus = "NewPatientProfile.NewPatient_MaritalStatus";
+            public const string strNewPatient_Religion = "NewPatientProfile.NewPatient_Religion";
+            public const string strNewPatient_Occupation = "NewPatientProfile.NewPatient_Occupation";
+            public const string strNewPatient_OccupationCompany = "NewPatientProfile.NewPatient_OccupationCompany";
+            public const string strNewPatient_Height = "NewPatientProfile.NewPatient_Height";
+            public const string strNewPatient_Weight = "NewPatientProfile.NewPatient_Weight";
+            public const string strNewPatient_FrontIC = "NewPatientProfile.NewPatient_FrontIC";
+            public const string strNewPatient_BackIC = "NewPatientProfile.NewPatient_BackIC";
+            public const string strNewPatient_Phone = "NewPatientProfile.NewPatient_Phone";
+        }
+
+        public static class MyReferral
+        {
+            public const string strReferral_Doctor = "MyReferral.Referral_Doctor";
+            public const string strReferral_Specialist = "MyReferral.Referral_Specialist";
+        }
+
+        public static class DoctorProfile
+        {
+            public const string strDoctor_Name = "DoctorProfile.Doctor_Name";
+        }
+
+        public static class Appointment
+        {
+            public const string strAppointment_ICPassportNumber = "Appointment.Appointment_ICPassportNumber";
+            public const string strAppointment_DoctorName = "Appointment.Appointment_DoctorName";
+            public const string strAppointment_Specialties = "Appointment.Appointment_Specialties";
+            public const string strAppointment_Date = "Appointment.Appointment_Date";
+            public const string strAppointment_Session = "Appointment.Appointment_Session";
+            public const string strAppointment_PaymentType = "Appointment.Appointment_PaymentType";
+        }
+
+        public static class PlainTextStatement
+        {
+            public const string strPatientType_Adult = "PlainTextStatement.PatientType_Adult";
+        }
     }
 }

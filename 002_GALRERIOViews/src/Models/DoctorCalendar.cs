@@ -1,0 +1,7 @@
+namespace GALRERIO.Models
+{
+    public class DoctorCalendar
+    {
+        public string AppointmentTime { get; set; }
+    }
+}

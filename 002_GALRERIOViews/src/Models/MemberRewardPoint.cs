@@ -1,0 +1,7 @@
+namespace GALRERIO.Models
+{
+    public class MemberRewardPoint
+    {
+        public string AvailRewardPoint { get; set; }
+    }
+}
