@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Media;
@@ -25,14 +26,15 @@ namespace GALRERIO.Views
             Img_DoctorPhoto.Source = ImageSource.FromUri(doctorProfile.PhotoFileNameV2);
             Lbl_DoctorName.Text = doctorProfile.DoctorName;
             Lbl_Specialties.Text = doctorProfile.Specialties;
-            Picker_ICPassportNumber.SelectedItem = Settings.Username;
 
             InitFunction();
         }
 
         private async void InitFunction()
         {
-            Picker_ICPassportNumber.BindingContext = new AppointmentPatientViewModel();
+            var patients = new AppointmentPatientViewModel();
+            Picker_ICPassportNumber.BindingContext = patients;
+            patients.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(patients.AppointmentPatientList)) Picker_ICPassportNumber.SelectedItem = patients.AppointmentPatientList.FirstOrDefault(p => p.ICPassportNumber == Settings.Username); };
             Picker_AppointmentDate.BindingContext = new DoctorAvailableApptDateViewModel(Lbl_DoctorName.Text);
 
             if (Settings.AppLanguage == "BI")
