@@ -317,9 +317,6 @@ namespace GALRERIO.Views
                 {
                     Entry_OccupationCompany.Text = Picker_CompanyList.SelectedItem.ToString();
                 }
-
-                Entry_OccupationCompany.Text = "-";
-
             }
 
 

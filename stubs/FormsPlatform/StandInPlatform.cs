@@ -56,7 +56,15 @@ namespace FormsPlatform
             if (app == null || !attached.TryAdd(app, null)) return;
             app.DescendantAdded += (s, e) => Enable(e.Element as Page);
             app.ModalPushing += (s, e) => Enable(e.Modal);
-            app.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) Enable(app.MainPage); };
+            app.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Application.MainPage)) ShowMainPage(app); };
+            Enable(app.MainPage);
+        }
+
+        // A new main page replaces the whole screen, as on the phone: the modal pages over the old one go.
+        static void ShowMainPage(Application app)
+        {
+            for (var i = app.NavigationProxy.ModalStack.Count; i > 0; i--)
+                app.NavigationProxy.PopModalAsync(false);
             Enable(app.MainPage);
         }
 

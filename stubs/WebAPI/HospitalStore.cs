@@ -272,6 +272,7 @@ namespace WebAPI
             f.ParentICPassportNumber = m.ICPassportNumber;
             f.ICPassportNumber = f.ICPassportNumber.Trim();
             f.UserUpdate = m.ICPassportNumber;
+            f.IsExistingPatient = PatientByIC(f.ICPassportNumber) != null ? "Yes" : "No";
             f.Attachment1 = existing?.Attachment1;
             f.Attachment2 = existing?.Attachment2;
             if (existing != null) Family.Remove(existing);

@@ -55,6 +55,7 @@ namespace GALRERIO.Tests
 
         public void Dispose()
         {
+            Settle();
             server.StopAsync().Wait();
             server.DisposeAsync().AsTask().Wait();
             File.Delete(settingsFile);

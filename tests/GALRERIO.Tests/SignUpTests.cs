@@ -25,7 +25,7 @@ namespace GALRERIO.Tests
 
             SignIn(WaitFor<RegisterPageSignUpLogin>(), "Secret1!", "Siti Aminah");
             var member = Store.Members.Single(m => m.ICPassportNumber == "880808-08-8888");
-            Assert.Equal(("Yes", "FRC Member", "MRN200451", "Islam"), (member.IsExistingPatient, member.MemberSegment, member.MRNNo, member.Religion));
+            Assert.Equal(("Yes", "FRC Member", "MRN200451", "Islam", "Government Sector"), (member.IsExistingPatient, member.MemberSegment, member.MRNNo, member.Religion, member.OccupationCompany));
             Assert.Equal("MRN200451", Settings.MRNNo);
         }
 
@@ -129,7 +129,7 @@ namespace GALRERIO.Tests
         {
             StandInPlatform.Run(() =>
             {
-                foreach (var picker in new[] { "Picker_Salutation", "Picker_Gender", "Picker_MaritalStatus", "Picker_Religion", "Picker_Race", "Picker_Nationality", "Picker_State", "Picker_EmploymentOccupation" })
+                foreach (var picker in new[] { "Picker_Salutation", "Picker_Gender", "Picker_MaritalStatus", "Picker_Religion", "Picker_Race", "Picker_Nationality", "Picker_State", "Picker_EmploymentOccupation", "Picker_CompanyList" })
                     Named<Picker>(page, picker).SelectedIndex = 0;
                 foreach (var (entry, text) in new[] { ("Entry_MemberName", name), ("Entry_Address1", "1, Jalan Satu"), ("Entry_Postcode", "50000"), ("Entry_City", "Kuala Lumpur"), ("Entry_Occupation", "Teacher") })
                     Named<Entry>(page, entry).Text = text;
