@@ -40,6 +40,7 @@ namespace GALRERIO.Tests
             Click(page, "Btn_AddNewUpload");
             WaitUntil(() => Named<Button>(page, "Btn_UploadPhoto").IsVisible, "the picked photo");
             Expect(() => Click(page, "Btn_UploadPhoto"), alert);
+            File.Delete(file);
         }
 
         protected void Expect(System.Action act, string text)
@@ -53,8 +54,8 @@ namespace GALRERIO.Tests
         protected string Book(string ic)
         {
             var doctor = JsonConvert.DeserializeObject(JsonConvert.SerializeObject(Store.DoctorProfiles("Daniel Lee", "")[0]), typeof(App).Assembly.GetType("GALRERIO.Models.DoctorProfile"));
-            var page = (NewAppointment)System.Activator.CreateInstance(typeof(NewAppointment), doctor);
-            StandInPlatform.Run(() => Md.Detail.Navigation.PushAsync(page));
+            NewAppointment page = null;
+            StandInPlatform.Run(() => Md.Detail.Navigation.PushAsync(page = (NewAppointment)System.Activator.CreateInstance(typeof(NewAppointment), doctor)));
             var patient = Named<Picker>(page, "Picker_ICPassportNumber");
             var date = Named<Picker>(page, "Picker_AppointmentDate");
             var session = Named<Picker>(page, "Picker_AppointmentSession");
