@@ -44,8 +44,13 @@ namespace FormsPlatform
         // Drops what an earlier app left behind; the animation ticker's timer stays.
         public void Clear()
         {
-            lock (_gate) { _queue.Clear(); _timers.RemoveAll(t => !t.Keep); }
+            lock (_gate) { _queue.Clear(); _timers.RemoveAll(t => !t.Keep); Run = new RunContext(this); }
         }
+
+        // The context the app's awaits capture; after Clear, what an earlier app's awaits post is dropped.
+        public RunContext Run { get; private set; }
+
+        public MainLoop() { Run = new RunContext(this); }
 
         // Runs one queued callback or one due timer, waiting up to `wait` for one; false if nothing ran.
         public bool RunOne(TimeSpan wait)
@@ -73,5 +78,21 @@ namespace FormsPlatform
                 lock (_gate) { timer.Due = Now + timer.Interval; _timers.Add(timer); }
             return true;
         }
+    }
+
+    sealed class RunContext : SynchronizationContext
+    {
+        readonly MainLoop _loop;
+
+        public RunContext(MainLoop loop) { _loop = loop; }
+
+        public override SynchronizationContext CreateCopy() => this;
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            if (_loop.Run == this) _loop.Post(d, state);
+        }
+
+        public override void Send(SendOrPostCallback d, object state) => _loop.Send(d, state);
     }
 }

@@ -114,7 +114,7 @@ namespace FormsPlatform
         {
             Init();
             var previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(Loop);
+            SynchronizationContext.SetSynchronizationContext(Loop.Run);
             Loop.Thread = Thread.CurrentThread;
             try
             {
