@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using System.Windows.Input;
 using GALRERIO.Helpers;
 using GALRERIO.Models;
 using GALRERIO.Services;
-using Xamarin.Forms;
 
 namespace GALRERIO.ViewModels
 {
@@ -17,27 +15,12 @@ namespace GALRERIO.ViewModels
             set { SetProperty(ref _appointmentList, value); }
         }
 
-        bool _isRefreshing;
-        public bool IsRefreshing
-        {
-            get { return _isRefreshing; }
-            set { SetProperty(ref _isRefreshing, value); }
-        }
-
-        public ICommand RefreshCommand { get; }
-
         public AppointmentHistoryViewModel()
         {
-            RefreshCommand = new Command(async () =>
-            {
-                IsRefreshing = true;
-                await LoadAsync();
-                IsRefreshing = false;
-            });
             _ = LoadAsync();
         }
 
-        async Task LoadAsync()
+        protected override async Task LoadAsync()
         {
             AppointmentList = await LoadListAsync(() => new APIServices().GetMyAppointmentHistoryAsync(Settings.AccessToken));
         }

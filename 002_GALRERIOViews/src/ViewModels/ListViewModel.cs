@@ -1,12 +1,36 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Windows.Input;
+using Xamarin.Forms;
 
 namespace GALRERIO.ViewModels
 {
-    /// <summary>Base of the list view models: isLoading while a list loads; a failed request gives an empty list.</summary>
+    /// <summary>Base of the list view models: isLoading while a list loads; a failed request gives an empty list;
+    /// RefreshCommand loads it again with IsRefreshing.</summary>
     public class ListViewModel : BaseViewModel
     {
+        bool _isRefreshing;
+        public bool IsRefreshing
+        {
+            get { return _isRefreshing; }
+            set { SetProperty(ref _isRefreshing, value); }
+        }
+
+        public ICommand RefreshCommand { get; }
+
+        public ListViewModel()
+        {
+            RefreshCommand = new Command(async () =>
+            {
+                IsRefreshing = true;
+                await LoadAsync();
+                IsRefreshing = false;
+            });
+        }
+
+        protected virtual Task LoadAsync() => Task.CompletedTask;
+
         bool _isLoading;
         public bool isLoading
         {
