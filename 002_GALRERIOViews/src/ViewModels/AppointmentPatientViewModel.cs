@@ -20,7 +20,7 @@ namespace GALRERIO.ViewModels
             _ = LoadAsync();
         }
 
-        async Task LoadAsync()
+        protected override async Task LoadAsync()
         {
             AppointmentPatientList = await LoadListAsync(() => new APIServices().GetAppointmentPatientAsync(Settings.AccessToken));
         }

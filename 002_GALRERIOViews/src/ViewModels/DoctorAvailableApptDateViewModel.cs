@@ -23,7 +23,7 @@ namespace GALRERIO.ViewModels
             _ = LoadAsync();
         }
 
-        async Task LoadAsync()
+        protected override async Task LoadAsync()
         {
             DoctorAvailApptDate = await LoadListAsync(() => new APIServices().GetDoctorAvailableApptDateAsync(Settings.AccessToken, _doctorName));
         }

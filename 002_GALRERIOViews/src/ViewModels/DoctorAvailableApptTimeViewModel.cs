@@ -25,7 +25,7 @@ namespace GALRERIO.ViewModels
             _ = LoadAsync();
         }
 
-        async Task LoadAsync()
+        protected override async Task LoadAsync()
         {
             DoctorAvailApptTime = await LoadListAsync(() => new APIServices().GetDoctorAvailableApptTimeAsync(Settings.AccessToken, _doctorName, _calendarDateChar));
         }

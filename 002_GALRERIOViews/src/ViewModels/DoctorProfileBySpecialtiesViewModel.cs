@@ -28,7 +28,7 @@ namespace GALRERIO.ViewModels
             _ = LoadAsync();
         }
 
-        async Task LoadAsync()
+        protected override async Task LoadAsync()
         {
             DoctorProfileList = await LoadListAsync(() => new APIServices().GetDoctorProfileAsync(Settings.AccessToken, "", _specialties));
         }

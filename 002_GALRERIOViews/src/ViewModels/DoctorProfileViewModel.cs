@@ -20,7 +20,7 @@ namespace GALRERIO.ViewModels
             _ = LoadAsync();
         }
 
-        async Task LoadAsync()
+        protected override async Task LoadAsync()
         {
             DoctorProfileList = await LoadListAsync(() => new APIServices().GetDoctorProfileAsync(Settings.AccessToken));
         }

@@ -8,7 +8,7 @@ namespace GALRERIO.ViewModels
 {
     /// <summary>Base of the list view models: isLoading while a list loads; a failed request gives an empty list;
     /// RefreshCommand loads it again with IsRefreshing.</summary>
-    public class ListViewModel : BaseViewModel
+    public abstract class ListViewModel : BaseViewModel
     {
         bool _isRefreshing;
         public bool IsRefreshing
@@ -29,7 +29,7 @@ namespace GALRERIO.ViewModels
             });
         }
 
-        protected virtual Task LoadAsync() => Task.CompletedTask;
+        protected abstract Task LoadAsync();
 
         bool _isLoading;
         public bool isLoading

@@ -20,7 +20,7 @@ namespace GALRERIO.ViewModels
             _ = LoadAsync();
         }
 
-        async Task LoadAsync()
+        protected override async Task LoadAsync()
         {
             MemberProfileFamilyList = await LoadListAsync(() => new APIServices().GetMyProfileFamilyAsync(Settings.AccessToken));
         }
