@@ -543,15 +543,22 @@ namespace GALRERIO.Views
         #region Specialties 
         private async void InitFunction()
         {
-            var httpClient = new HttpClient();
-            Task<String> contentDownTimeCheck = httpClient.GetStringAsync("http://hospital.example:7300/IP/WebAPIAnECallNo.txt");
-            mAnECallNo = contentDownTimeCheck.Result;
+            using var httpClient = new HttpClient();
+            try
+            {
+                Task<String> contentDownTimeCheck = httpClient.GetStringAsync("http://hospital.example:7300/IP/WebAPIAnECallNo.txt");
+                mAnECallNo = contentDownTimeCheck.Result;
 
-            contentDownTimeCheck = httpClient.GetStringAsync("http://hospital.example:7300/IP/WebAPITerraceURL.txt");
-            mTerraceURL = contentDownTimeCheck.Result;
+                contentDownTimeCheck = httpClient.GetStringAsync("http://hospital.example:7300/IP/WebAPITerraceURL.txt");
+                mTerraceURL = contentDownTimeCheck.Result;
 
-            contentDownTimeCheck = httpClient.GetStringAsync("http://hospital.example:7300/IP/WebAPIContactUsCallNo.txt");
-            mContactUsCallNo = contentDownTimeCheck.Result;
+                contentDownTimeCheck = httpClient.GetStringAsync("http://hospital.example:7300/IP/WebAPIContactUsCallNo.txt");
+                mContactUsCallNo = contentDownTimeCheck.Result;
+            }
+            catch (AggregateException)
+            {
+                // Content host unreachable: the tiles keep their built-in numbers and link.
+            }
 
             var AccessToken = Settings.AccessToken;
             Settings.IntegrationID = await _apiServices.GetCreateIntegrationID(AccessToken);

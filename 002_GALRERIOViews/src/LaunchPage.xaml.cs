@@ -17,16 +17,23 @@ namespace GALRERIO.Views
                 Navigation.PushAsync(new NoDataConnection());
             }else
             {
-                if (Settings.WebAPIURL == null)
+                try
                 {
-                    HttpClient webClient = new HttpClient();
-                    Settings.WebAPIURL = webClient.GetStringAsync("http://assets.example:7300/IP/WebAPIURL_GALRERIO.txt").Result;
-                }
+                    if (Settings.WebAPIURL == null)
+                    {
+                        HttpClient webClient = new HttpClient();
+                        Settings.WebAPIURL = webClient.GetStringAsync("http://assets.example:7300/IP/WebAPIURL_GALRERIO.txt").Result;
+                    }
 
-                if (Settings.WebAPIURL == "")
+                    if (Settings.WebAPIURL == "")
+                    {
+                        HttpClient webClient = new HttpClient();
+                        Settings.WebAPIURL = webClient.GetStringAsync("http://assets.example:7300/IP/WebAPIURL_GALRERIO.txt").Result;
+                    }
+                }
+                catch (AggregateException)
                 {
-                    HttpClient webClient = new HttpClient();
-                    Settings.WebAPIURL = webClient.GetStringAsync("http://assets.example:7300/IP/WebAPIURL_GALRERIO.txt").Result;
+                    // Address host unreachable: the address stays unset until a later fetch succeeds.
                 }
             }
 

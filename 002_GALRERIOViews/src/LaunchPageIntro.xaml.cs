@@ -21,26 +21,32 @@ namespace GALRERIO.Views
             }
             else
             {
-                if (Settings.WebAPIURL == null)
+                try
                 {
-                    HttpClient httpClientAPI_URL = new HttpClient();
-                    Settings.WebAPIURL = httpClientAPI_URL.GetStringAsync("http://content-server.example:7300/IP/WebAPIURL_GALRERIO.txt").Result;
-                }
-
-                if (Settings.WebAPIURL == "")
-                {
-                        HttpClient httpClientAPI_URL = new HttpClient();
+                    if (Settings.WebAPIURL == null)
+                    {
+                        using HttpClient httpClientAPI_URL = new HttpClient();
                         Settings.WebAPIURL = httpClientAPI_URL.GetStringAsync("http://content-server.example:7300/IP/WebAPIURL_GALRERIO.txt").Result;
-                }
+                    }
 
-                    HttpClient httpClient = new HttpClient();
-                    Task<string> contents = httpClient.GetStringAsync("http://content-server.example:7300/IP/RalsaLioIntroductionDesc.txt");
-                    lblIntroduction.Text = contents.Result;
+                    if (Settings.WebAPIURL == "")
+                    {
+                            using HttpClient httpClientAPI_URL = new HttpClient();
+                            Settings.WebAPIURL = httpClientAPI_URL.GetStringAsync("http://content-server.example:7300/IP/WebAPIURL_GALRERIO.txt").Result;
+                    }
+
+                        using HttpClient httpClient = new HttpClient();
+                        Task<string> contents = httpClient.GetStringAsync("http://content-server.example:7300/IP/RalsaLioIntroductionDesc.txt");
+                        lblIntroduction.Text = contents.Result;
                 
                  
-                    contents = httpClient.GetStringAsync("http://content-server.example:7300/IP/RalsaLioAccessSetting.txt");
-                    Settings.AccessOnOff = contents.Result;
-
+                        contents = httpClient.GetStringAsync("http://content-server.example:7300/IP/RalsaLioAccessSetting.txt");
+                        Settings.AccessOnOff = contents.Result;
+                }
+                catch (AggregateException)
+                {
+                    // Content host unreachable: the page stays without the text and the address is fetched again later.
+                }
             }
             Settings.AppLanguage = "EN";
             InitFunction();

@@ -167,8 +167,8 @@ namespace GALRERIO.Views
             Btn_AddNewUpload.IsVisible = false;
             Btn_UploadPhoto.IsVisible = true;
             // FromStream takes a factory, so GetStream is called again each time the image loads.
-            // This depends on _mediaFile still holding the chosen file.
-            FileImage.Source = ImageSource.FromStream(() => { return _mediaFile.GetStream(); });
+            // It reads this pick's file, so a slot that takes this source keeps showing it.
+            FileImage.Source = ImageSource.FromStream(() => { return _mediaFile2.GetStream(); });
         }
         async void SelectPhotoFromCamera()
         {
@@ -197,7 +197,7 @@ namespace GALRERIO.Views
             SelectedDocStack.IsVisible = true;
             Btn_AddNewUpload.IsVisible = false;
             Btn_UploadPhoto.IsVisible = true;
-            FileImage.Source = ImageSource.FromStream(() => { return _mediaFile.GetStream(); });
+            FileImage.Source = ImageSource.FromStream(() => { return _mediaFile2.GetStream(); });
         }
         private void AddNewDocOnClickAsync(object sender, System.EventArgs e)
         {
@@ -209,21 +209,29 @@ namespace GALRERIO.Views
             ActIndicator.IsRunning = true;
             ActIndicator.IsVisible = true;
 
-            var content = new MultipartFormDataContent();
+            using var content = new MultipartFormDataContent();
             // The field name and the file name are wrapped in literal quotes inside the multipart
             // Content-Disposition header, in the form the upload endpoint receives them.
             content.Add(new StreamContent(_mediaFile.GetStream()), "\"file\"", $"\"{_mediaFile.Path}\"");
 
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             // The appointment is identified by the query string rather than by a form field.
             // WebAPIURL must end with a slash for the path to join correctly.
             var httpPath = Settings.WebAPIURL + "api/Files/Upload" + "?ApptCode=" + _appointmentTable.AppointmentCode;
-            var httpResponseMessage = await httpClient.PostAsync(httpPath, content);
-            var resultString = await httpResponseMessage.Content.ReadAsStringAsync();
+            string resultString;
+            try
+            {
+                using var httpResponseMessage = await httpClient.PostAsync(httpPath, content);
+                resultString = await httpResponseMessage.Content.ReadAsStringAsync();
+            }
+            catch (Exception ex)
+            {
+                resultString = ex.Message;
+            }
 
             // The server answers with a JSON-encoded string, so success arrives with its quotes,
-            // and only the exact text "OK" in quotes counts as success. Any other body is shown to
-            // the user as the error text.
+            // and only the exact text "OK" in quotes counts as success. Any other body, or a
+            // failed request's message, is shown to the user as the error text.
             if (resultString == "\"OK\"")
             {
                 // The new image goes into the first empty slot, checked in order 1 to 4. A slot

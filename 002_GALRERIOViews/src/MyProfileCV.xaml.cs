@@ -174,8 +174,8 @@ namespace GALRERIO.Views
             AppSystemSetting appSystemSetting = new AppSystemSetting();
             appSystemSetting = await _apiServices.GetAppSystemSetting();
 
-            // Segment names must match exactly, case included. A segment not listed here leaves
-            // mURL empty, and the Uri constructor below then throws.
+            // Segment names must match exactly, case included. A segment not listed here gets the
+            // general terms shown at sign-up.
             if (Settings.MemberSegment == "FRC Member")
             {
                 mURL = appSystemSetting.TnCURL + "TnC_01.aspx";
@@ -207,6 +207,10 @@ namespace GALRERIO.Views
             else if (Settings.MemberSegment == "Int. Patient")
             {
                 mURL = appSystemSetting.TnCURL + "TnC_08.aspx";
+            }
+            else
+            {
+                mURL = appSystemSetting.TnCURL + "RalsaLioTnC.aspx";
             }
 
             // Only the exact string "Yes" sends the link to the system browser; any other value,

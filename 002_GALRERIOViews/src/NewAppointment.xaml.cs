@@ -196,7 +196,7 @@ namespace GALRERIO.Views
                 }
             }
 
-            if (appointmentPatient.Religion == "" || appointmentPatient.Occupation == "" || appointmentPatient.OccupationCompany == "")
+            if (string.IsNullOrEmpty(appointmentPatient.Religion) || string.IsNullOrEmpty(appointmentPatient.Occupation) || string.IsNullOrEmpty(appointmentPatient.OccupationCompany))
             {
                 if (appointmentPatient.ParentICPassportNumber == appointmentPatient.ICPassportNumber)
                 {

@@ -92,13 +92,23 @@ namespace GALRERIO.Views
 
                     var url = Helpers.Settings.WebAPIURL + "Token";
 
-                    var request = new HttpRequestMessage(HttpMethod.Post, url);
+                    using var request = new HttpRequestMessage(HttpMethod.Post, url);
                     request.Content = new FormUrlEncodedContent(postData);
 
-                    var httpClient = new HttpClient();
-                    var response_ = await httpClient.SendAsync(request);
+                    using var httpClient = new HttpClient();
+                    string jsonResult;
+                    try
+                    {
+                        using var response_ = await httpClient.SendAsync(request);
 
-                    var jsonResult = await response_.Content.ReadAsStringAsync();
+                        jsonResult = await response_.Content.ReadAsStringAsync();
+                    }
+                    catch (Exception ex)
+                    {
+                        ActIndicatorBackground.IsVisible = ActIndicator.IsRunning = ActIndicator.IsVisible = false;
+                        await DisplayAlert("Login denied", ex.Message, "OK");
+                        return;
+                    }
 
                     JObject jsonResponse = JsonConvert.DeserializeObject<dynamic>(jsonResult);
 

@@ -111,11 +111,23 @@ namespace GALRERIO.Views
 
                 var url = Settings.WebAPIURL + "Token";
 
-                var request = new HttpRequestMessage(HttpMethod.Post, url);
+                using var request = new HttpRequestMessage(HttpMethod.Post, url);
                 request.Content = new FormUrlEncodedContent(pairs);
-                HttpClient client_2 = new HttpClient();
-                var response = await client_2.SendAsync(request);
-                var content = await response.Content.ReadAsStringAsync();
+                using HttpClient client_2 = new HttpClient();
+                string content;
+                try
+                {
+                    using var response = await client_2.SendAsync(request);
+                    content = await response.Content.ReadAsStringAsync();
+                }
+                catch (Exception ex)
+                {
+                    ActIndicatorBackground.IsVisible = false;
+                    ActIndicator.IsRunning = false;
+                    ActIndicator.IsVisible = false;
+                    await DisplayAlert("Login denied", ex.Message, "OK");
+                    return;
+                }
                 
 
                 JObject dynObj = JsonConvert.DeserializeObject<dynamic>(content);

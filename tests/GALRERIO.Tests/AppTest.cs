@@ -44,13 +44,51 @@ namespace GALRERIO.Tests
             Environment.SetEnvironmentVariable("GALRERIO_SETTINGS_FILE", settingsFile);
 
             Store = HospitalStore.Load(Path.Combine(AppContext.BaseDirectory, "data.json"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            BaseUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
-            listener.Stop();
+            BaseUrl = FreeLoopbackUrl();
             server = WebApiHost.Create(new[] { "--urls", BaseUrl }, Store);
             server.StartAsync().Wait();
             HttpClient.DefaultProxy = new WebProxy(BaseUrl);
+        }
+
+        static string FreeLoopbackUrl()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            listener.Stop();
+            return url;
+        }
+
+        /// <summary>
+        /// The app's requests whose URL matches fail as on a dropped network (sent through a proxy on
+        /// a closed port); the rest still reach the stand-in. Null brings the whole network back.
+        /// </summary>
+        protected void Unreachable(Func<Uri, bool> matches) => HttpClient.DefaultProxy = new SplitProxy(new Uri(BaseUrl), matches ?? (_ => false));
+
+        sealed class SplitProxy : IWebProxy
+        {
+            static readonly Uri Closed = new Uri(FreeLoopbackUrl());
+            readonly Uri open;
+            readonly Func<Uri, bool> down;
+
+            public SplitProxy(Uri open, Func<Uri, bool> down)
+            {
+                this.open = open;
+                this.down = down;
+            }
+
+            public ICredentials Credentials { get; set; }
+
+            public Uri GetProxy(Uri destination) => down(destination) ? Closed : open;
+
+            public bool IsBypassed(Uri host) => false;
+        }
+
+        /// <summary>The password is remembered, but the settings file holds only its hash.</summary>
+        protected void AssertPasswordKeptAsHashOnly(string password)
+        {
+            Assert.False(string.IsNullOrEmpty(Settings.Password));
+            Assert.DoesNotContain(password, File.ReadAllText(settingsFile));
         }
 
         public void Dispose()

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using FormsPlatform;
 using GALRERIO.Views;
 using Newtonsoft.Json.Linq;
@@ -121,10 +122,31 @@ namespace GALRERIO.Tests
             Assert.Equal("Registered", appt.CSARegisterStatus);
             Assert.Equal(File.ReadAllBytes(photo), new HttpClient().GetByteArrayAsync(appt.ApptAttachment1).Result);
 
+            StandInPlatform.QueueAnswer("Photo Library");
+            Click(docs, "Btn_AddNewUpload");
+            Settle();
+            using (var shown = ((StreamImageSource)Named<Image>(docs, "ApptAttachment1").Source).Stream(CancellationToken.None).Result)
+            using (var bytes = new MemoryStream())
+            {
+                shown.CopyTo(bytes);
+                Assert.Equal(File.ReadAllBytes(photo), bytes.ToArray());
+            }
+
             StandInPlatform.QueueAnswer("Delete");
             StandInPlatform.Run(() => Tap(Named<Image>(docs, "ApptAttachment1")));
             WaitUntil(() => Named<Image>(docs, "ApptAttachment1").Source == null, "the slot cleared");
             Assert.Equal((null, "Pending"), (appt.ApptAttachment1, appt.CSARegisterStatus));
+
+            Unreachable(u => u.AbsolutePath.StartsWith("/api/Files/"));
+            CrossMedia.Current.NextPhotoPath = photo;
+            StandInPlatform.QueueAnswer("Photo Library");
+            Click(docs, "Btn_AddNewUpload");
+            WaitUntil(() => Named<Button>(docs, "Btn_UploadPhoto").IsVisible, "the chosen photo");
+            Click(docs, "Btn_UploadPhoto");
+            WaitForAlert("Connection refused");
+            WaitUntil(() => !Named<ActivityIndicator>(docs, "ActIndicator").IsRunning, "the overlay hidden");
+            Assert.Null(Named<Image>(docs, "ApptAttachment1").Source);
+            Unreachable(null);
             File.Delete(photo);
 
             docs = OpenRow<MyAppointmentDocs>(Rebuilt(1, () => Click(docs, "Btn_CloseButton")), code);

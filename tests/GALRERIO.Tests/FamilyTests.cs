@@ -79,6 +79,9 @@ namespace GALRERIO.Tests
             StandInPlatform.Run(() => Tap(Named<Image>(attach, "Attachment1")));
             WaitUntil(() => Named<Image>(attach, "Attachment1").Source == null, "the cleared slot");
             Assert.Null(Store.Family.Single(f => f.ICPassportNumber == Sister).Attachment1);
+            Unreachable(u => u.AbsolutePath.StartsWith("/api/Files/"));
+            Upload(attach, "Connection refused");
+            Unreachable(null);
             Upload(attach, "Image uploaded");
             Assert.Equal("Midwife", Named<Entry>(Header<MyProfileFamilyAddEdit>(attach, "Lbl_ProfileDetail"), "Entry_Occupation").Text);
 

@@ -71,6 +71,12 @@ namespace GALRERIO.Tests
             foreach (var tile in new[] { "SLEMOS", "SLMRR", "SLEmergencyCall" })
                 StandInPlatform.Run(() => Tap(Named<View>(cv, tile)));
             Assert.Equal(new[] { Store.SystemSettings["EMOSURL"] + iid, Store.SystemSettings["MedicalBillURL"] + iid, "tel:+60000000001" }, StandInPlatform.OpenedUris);
+
+            Unreachable(u => u.Host == "hospital.example");
+            cv = StartOnHome();
+            foreach (var tile in new[] { "SLContactUs", "SLTerrace" })
+                StandInPlatform.Run(() => Tap(Named<View>(cv, tile)));
+            Assert.Equal(new[] { "tel:+60000000002", "https://www.dining.example/" }, StandInPlatform.OpenedUris.Skip(3));
             Assert.IsType<HomeTabPage>(Screen);
 
             CrossConnectivity.Current.IsConnected = false;

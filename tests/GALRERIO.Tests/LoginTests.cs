@@ -45,7 +45,8 @@ namespace GALRERIO.Tests
             Assert.Equal(MemberIC, Named<Label>(Menu, "Lbl_MemberNRIC").Text);
             Assert.Same(Store.Members[0], Store.MemberOfToken("Bearer " + Settings.AccessToken));
             Assert.True(Settings.AccessTokenExpiration > DateTime.UtcNow.AddDays(13));
-            Assert.Equal((MemberPassword, "MRN100231", "FRC Member"), (Settings.Password, Settings.MRNNo, Settings.MemberSegment));
+            Assert.Equal(("MRN100231", "FRC Member"), (Settings.MRNNo, Settings.MemberSegment));
+            AssertPasswordKeptAsHashOnly(MemberPassword);
         }
 
         [Fact]

@@ -82,6 +82,9 @@ namespace GALRERIO.Tests
             StandInPlatform.Run(() => Tap(Named<View>(me, "SL_TermsAndConditions")));
             WaitUntil(() => StandInPlatform.OpenedUris.Contains(Store.SystemSettings["TnCURL"] + "TnC_08.aspx"), "the terms outside the app");
             Assert.IsType<HomeTabPage>(Screen);
+            Settings.MemberSegment = "Corporate";
+            StandInPlatform.Run(() => Tap(Named<View>(me, "SL_TermsAndConditions")));
+            WaitUntil(() => StandInPlatform.OpenedUris.Contains(Store.SystemSettings["TnCURL"] + "RalsaLioTnC.aspx"), "the general terms for a segment without its own");
 
             CrossConnectivity.Current.IsConnected = false;
             StandInPlatform.Run(() => Tap(Named<View>(me, "SL_MyProfile")));
@@ -105,8 +108,10 @@ namespace GALRERIO.Tests
         {
             StartOnHome();
             var scanner = Menu<ZXingScannerPage>("Lbl_Scan");
-            StandInPlatform.Run(() => scanner.Scan("https://visit.example/ward"));
+            StandInPlatform.Run(() => { scanner.Scan("https://visit.example/ward"); scanner.Scan("https://visit.example/ward"); });
             Assert.Equal("https://visit.example/ward", Url(WaitFor<WebViewStack>()));
+            Settle();
+            Assert.Single(Md.Detail.Navigation.NavigationStack.OfType<WebViewStack>());
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace GALRERIO.Tests
         {
             WaitUntil(() => App.MainPage is MasterDetail && App.MainPage != before, "a new MasterDetail");
             Assert.Same(Store.Members[0], Store.MemberOfToken("Bearer " + Settings.AccessToken));
-            Assert.Equal(NewPassword, Settings.Password);
+            AssertPasswordKeptAsHashOnly(NewPassword);
             Assert.Null(Store.IssueToken(MemberIC, MemberPassword));
             Assert.NotNull(Store.IssueToken(MemberIC, NewPassword));
         }
@@ -84,6 +84,12 @@ namespace GALRERIO.Tests
             Reset(reset, Store.Sms.Last().Code == "000000" ? "111111" : "000000");
             WaitForAlert("Please enter the correct 'Password Reset Code' you received in SMS");
             Assert.NotNull(Store.IssueToken(MemberIC, MemberPassword));
+
+            Unreachable(u => u.AbsolutePath == "/Token");
+            Reset(reset, Store.Sms.Last().Code);
+            WaitForAlert("Connection refused");
+            WaitUntil(() => !Named<ActivityIndicator>(reset, "ActIndicator").IsRunning, "the overlay hidden");
+            Assert.Same(reset, Screen);
 
             Click(reset, "Btn_Cancel");
             WaitFor<LaunchPageIntro>();

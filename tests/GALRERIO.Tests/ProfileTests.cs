@@ -38,8 +38,9 @@ namespace GALRERIO.Tests
             CrossMedia.Current.NextPhotoPath = file;
             StandInPlatform.QueueAnswer("Photo Library");
             Click(page, "Btn_AddNewUpload");
-            WaitUntil(() => Named<Button>(page, "Btn_UploadPhoto").IsVisible, "the picked photo");
+            WaitUntil(() => CrossMedia.Current.NextPhotoPath == null && Named<Button>(page, "Btn_UploadPhoto").IsVisible, "the picked photo");
             Expect(() => Click(page, "Btn_UploadPhoto"), alert);
+            WaitUntil(() => !Named<ActivityIndicator>(page, "ActIndicator").IsRunning, "the overlay hidden");
             File.Delete(file);
         }
 
@@ -154,6 +155,9 @@ namespace GALRERIO.Tests
             Upload(attach, "Image uploaded");
             Assert.True(slot1.Source != null && member.Attachment1 != null);
             Upload(attach, "All attachment slots are filled, delete one first.");
+
+            Unreachable(u => u.AbsolutePath.StartsWith("/api/Files/"));
+            Upload(attach, "Connection refused");
         }
 
         [Fact]

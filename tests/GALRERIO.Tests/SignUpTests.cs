@@ -103,6 +103,12 @@ namespace GALRERIO.Tests
             Assert.Equal("Login denied: The password and confirmation password do not match.", AlertOn(login, "Btn_Signin"));
             Assert.False(Store.LoginAccounts.ContainsKey("770707-07-7777"));
             Assert.Same(login, Screen);
+
+            Unreachable(u => u.AbsolutePath == "/Token");
+            Type(login, "Entry_ConfirmPassword", "Secret1!");
+            Assert.StartsWith("Login denied: Connection refused", AlertOn(login, "Btn_Signin"));
+            Assert.False(Named<ActivityIndicator>(login, "ActIndicator").IsRunning);
+            Assert.Same(login, Screen);
         }
 
         RegisterPage OpenSignUp()
@@ -146,6 +152,7 @@ namespace GALRERIO.Tests
             WaitUntil(() => App.MainPage is MasterDetail, "MasterDetail");
             Assert.Equal(name, Named<Label>(((MasterDetail)App.MainPage).Master, "Lbl_MemberName").Text);
             Assert.Equal(password, Store.LoginAccounts[Settings.Username]);
+            AssertPasswordKeptAsHashOnly(password);
         }
 
         string AlertOn(Page page, string button = "Btn_Next")

@@ -22,6 +22,23 @@ namespace GALRERIO.Tests
         }
 
         [Fact]
+        public void UnreachableContentHostsLeaveTheAddressUnsetUntilALaterLaunchPageFetchesIt()
+        {
+            Unreachable(u => u.Host.EndsWith(".example"));
+            Start();
+            var intro = WaitFor<LaunchPageIntro>();
+            Click(intro, "Btn_Next");
+            WaitFor<LaunchPage>();
+            Assert.True(string.IsNullOrEmpty(Settings.WebAPIURL));
+
+            Unreachable(null);
+            StandInPlatform.Run(() => intro.Navigation.PopAsync());
+            Click(WaitFor<LaunchPageIntro>(), "Btn_Next");
+            WaitFor<LaunchPage>();
+            Assert.Equal(BaseUrl, Settings.WebAPIURL);
+        }
+
+        [Fact]
         public void StoredTokenOpensTheMenuUnlessExpiredAndOfflineOpensNoConnectionUntilReloadOnline()
         {
             StartSignedIn();

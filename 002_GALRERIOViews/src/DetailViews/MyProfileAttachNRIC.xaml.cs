@@ -202,11 +202,11 @@ namespace GALRERIO.Views.DetailViews
             SelectedDocStack.IsVisible = true;
             Btn_AddNewUpload.IsVisible = false;
             Btn_UploadPhoto.IsVisible = true;
-            // The stream factory reads the _mediaFile field when the image loads, not this call's
-            // file, so a later pick changes what it returns.
+            // The stream factory reads this call's file, so a slot that takes this source keeps
+            // showing it after a later pick.
             FileImage.Source = ImageSource.FromStream(() =>
             {
-                return _mediaFile.GetStream();
+                return file.GetStream();
             });
         }
         private async void SelectPhotoFromCamera()
@@ -246,7 +246,7 @@ namespace GALRERIO.Views.DetailViews
             Btn_UploadPhoto.IsVisible = true;
             FileImage.Source = ImageSource.FromStream(() =>
             {
-                return _mediaFile.GetStream();
+                return file.GetStream();
             });
 
         }
@@ -266,18 +266,27 @@ namespace GALRERIO.Views.DetailViews
             ActIndicator.IsRunning = true;
             ActIndicator.IsVisible = true;
 
-            var content = new MultipartFormDataContent();
+            using var content = new MultipartFormDataContent();
             // The field name and file name carry their own quotes because the form-data header is
             // written from these strings exactly as given.
             content.Add(new StreamContent(_mediaFile.GetStream()), "\"file\"", "\"" + _mediaFile.Path + "\"");
 
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             // The IC/passport number is added to the query string as is, without encoding.
             var upload_APIURL = Helpers.Settings.WebAPIURL + "api/Files/UploadMyProfile?ID=" + _memberProfile.ICPassportNumber;
-            var response = await httpClient.PostAsync(upload_APIURL, content);
-            var responseString = await response.Content.ReadAsStringAsync();
+            string responseString;
+            try
+            {
+                using var response = await httpClient.PostAsync(upload_APIURL, content);
+                responseString = await response.Content.ReadAsStringAsync();
+            }
+            catch (Exception ex)
+            {
+                responseString = ex.Message;
+            }
             // The service answers with a JSON string, so success is the literal text "OK" with its
-            // quotes; any other body, including an error page, is shown to the user as is.
+            // quotes; any other body, including an error page or a failed request's message, is
+            // shown to the user as is.
             if (responseString == "\"OK\"")
             {
 
@@ -315,8 +324,7 @@ namespace GALRERIO.Views.DetailViews
                 await DisplayAlert("Upload Image", responseString, "OK");
             }
 
-            // The overlay is hidden only after the alert is dismissed. If the request throws,
-            // these lines are skipped and the overlay stays visible.
+            // The overlay is hidden only after the alert is dismissed.
             ActIndicatorBackground.IsVisible = false;
             ActIndicator.IsRunning = false;
             ActIndicator.IsVisible = false;

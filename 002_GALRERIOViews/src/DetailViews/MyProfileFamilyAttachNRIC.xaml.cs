@@ -205,9 +205,10 @@ namespace GALRERIO.Views.DetailViews
 			Btn_AddNewUpload.IsVisible = false;
 			Btn_UploadPhoto.IsVisible = true;
 
-			// The stream factory reads _mediaFile each time the image loads, so later picks
-			// replace what this source shows.
-			FileImage.Source = ImageSource.FromStream(() => _mediaFile.GetStream());
+			// The stream factory reads this pick's file each time the image loads, so a slot that
+			// takes this source keeps showing it after a later pick.
+			var file = _mediaFile;
+			FileImage.Source = ImageSource.FromStream(() => file.GetStream());
 
 		}
 
@@ -246,7 +247,8 @@ namespace GALRERIO.Views.DetailViews
 			Btn_AddNewUpload.IsVisible = false;
 			Btn_UploadPhoto.IsVisible = true;
 
-			FileImage.Source = ImageSource.FromStream(() => _mediaFile.GetStream());
+			var file = _mediaFile;
+			FileImage.Source = ImageSource.FromStream(() => file.GetStream());
 
 		}
 
@@ -262,24 +264,32 @@ namespace GALRERIO.Views.DetailViews
 			ActIndicator.IsRunning = true;
 			ActIndicator.IsVisible = true;
 
-			var postData = new MultipartFormDataContent();
+			using var postData = new MultipartFormDataContent();
 
 			// The form field name and file name are written with their own quote characters. The
 			// stream is read from the picked or captured MediaFile, so this handler relies on a
 			// photo having been chosen first.
 			postData.Add(new StreamContent(_mediaFile.GetStream()), "\"file\"", "\"" + _mediaFile.Path + "\"");
 
-			var httpClient = new HttpClient();
+			using var httpClient = new HttpClient();
 
 			// The upload is keyed by the member's ICPassportNumber in the query string, the same
 			// value used to name camera photos.
-			var response = await httpClient.PostAsync(Settings.WebAPIURL + "api/Files/UploadMyProfileFamily?ID=" + _memberProfileFamily.ICPassportNumber, postData);
+			string postResult;
+			try
+			{
+				using var response = await httpClient.PostAsync(Settings.WebAPIURL + "api/Files/UploadMyProfileFamily?ID=" + _memberProfileFamily.ICPassportNumber, postData);
 
-			var postResult = await response.Content.ReadAsStringAsync();
+				postResult = await response.Content.ReadAsStringAsync();
+			}
+			catch (Exception ex)
+			{
+				postResult = ex.Message;
+			}
 
 			// The server's reply body is compared with its JSON-quoted form, so the success check
-			// needs the surrounding quote characters; any other body is shown to the user as the
-			// error text.
+			// needs the surrounding quote characters; any other body, or a failed request's
+			// message, is shown to the user as the error text.
 			if (postResult == "\"OK\"")
 			{
 				// A new image fills the first empty slot, Attachment1 before Attachment2. When

@@ -23,15 +23,22 @@ namespace GALRERIO
 
             if (CheckIfDataConnection().Result)
             {
-                if (Settings.WebAPIURL == null)
+                try
                 {
-                    var _client1 = new System.Net.Http.HttpClient();
-                    Settings.WebAPIURL = _client1.GetStringAsync("http://config.example:7300/IP/WebAPIURL.txt").Result;
+                    if (Settings.WebAPIURL == null)
+                    {
+                        var _client1 = new System.Net.Http.HttpClient();
+                        Settings.WebAPIURL = _client1.GetStringAsync("http://config.example:7300/IP/WebAPIURL.txt").Result;
+                    }
+                    if (Settings.WebAPIURL == "")
+                    {
+                        var _client1 = new System.Net.Http.HttpClient();
+                        Settings.WebAPIURL = _client1.GetStringAsync("http://config.example:7300/IP/WebAPIURL.txt").Result;
+                    }
                 }
-                if (Settings.WebAPIURL == "")
+                catch (AggregateException)
                 {
-                    var _client1 = new System.Net.Http.HttpClient();
-                    Settings.WebAPIURL = _client1.GetStringAsync("http://config.example:7300/IP/WebAPIURL.txt").Result;
+                    // Config host unreachable: the address stays unset and the launch pages fetch it again.
                 }
             }
 

@@ -3,6 +3,7 @@ using GALRERIO.Models;
 using GALRERIO.Services;
 using GALRERIO.Views.DetailViews;
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
@@ -157,11 +158,15 @@ namespace GALRERIO.Views.Menu
             var scanner = new ZXingScannerPage();
             MDPage.Detail.Navigation.PushAsync(scanner);
 
-            // The handler is attached after the push, and every scan result reaches it, so a
-            // scanner that keeps reporting codes pushes one page per result.
+            // The handler is attached after the push, and every scan result reaches it; a result
+            // opens a page only while the scanner is on screen, so a camera that keeps reporting
+            // the same code opens one page.
             scanner.OnScanResult += (result) =>
                 Device.BeginInvokeOnMainThread(async () =>
                 {
+                    if (MDPage.Detail.Navigation.NavigationStack.LastOrDefault() != scanner || MDPage.Navigation.ModalStack.Count > 0)
+                        return;
+
                     // The checks are ordinal and case-sensitive, so "HTTP" or "WWW" in capitals
                     // falls through to the invalid-link page.
                     if (result.Text.StartsWith("http", StringComparison.Ordinal) || result.Text.StartsWith("www", StringComparison.Ordinal))

@@ -30,7 +30,8 @@ namespace GALRERIO.Helpers
         static public string Password
         {
             get { return CrossSettings.Current.GetValueOrDefault<string>(globalComponents.strPassword, ""); }
-            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strPassword, value); }
+            // Only a salted hash is kept, so the preferences never hold the password itself.
+            set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strPassword, string.IsNullOrEmpty(value) ? value : HashPassword(value)); }
         }
 
         static public string AccessToken
@@ -211,8 +212,8 @@ namespace GALRERIO.Helpers
 
         static public string Family_Title
         {
-            get { return CrossSettings.Current.GetValueOrDefault<string>(FamilyProfile.strFamily_Gender, ""); }
-            set { CrossSettings.Current.AddOrUpdateValue<string>(FamilyProfile.strFamily_Gender, value); }
+            get { return CrossSettings.Current.GetValueOrDefault<string>(FamilyProfile.strFamily_Title, ""); }
+            set { CrossSettings.Current.AddOrUpdateValue<string>(FamilyProfile.strFamily_Title, value); }
         }
 
         static public string Family_Nationality
@@ -624,6 +625,15 @@ namespace GALRERIO.Helpers
             set { CrossSettings.Current.AddOrUpdateValue<string>(globalComponents.strNewAnnouncementID, value); }
         }
 
+        // PBKDF2 with a random salt, stored as "salt:hash".
+        static string HashPassword(string password)
+        {
+            using (var pbkdf2 = new System.Security.Cryptography.Rfc2898DeriveBytes(password, 16, 10000))
+            {
+                return Convert.ToBase64String(pbkdf2.Salt) + ":" + Convert.ToBase64String(pbkdf2.GetBytes(32));
+            }
+        }
+
         //Settings keys
         public static class globalComponents
         {
@@ -680,6 +690,7 @@ namespace GALRERIO.Helpers
             public const string strFamily_ICPassportNumber = "FamilyProfile.Family_ICPassportNumber";
             public const string strFamily_DOB = "FamilyProfile.Family_DOB";
             public const string strFamily_Gender = "FamilyProfile.Family_Gender";
+            public const string strFamily_Title = "FamilyProfile.Family_Title";
             public const string strFamily_Nationality = "FamilyProfile.Family_Nationality";
             public const string strFamily_ICName = "FamilyProfile.Family_ICName";
             public const string strFamily_Race = "FamilyProfile.Family_Race";
