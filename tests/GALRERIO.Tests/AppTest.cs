@@ -10,6 +10,7 @@ using GALRERIO.Helpers;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;
+using Plugin.Media;
 using WebAPI;
 using Xamarin.Forms;
 using Xunit;
@@ -148,6 +149,26 @@ namespace GALRERIO.Tests
         protected void WaitForAlert(string text)
         {
             WaitUntil(() => StandInPlatform.Alerts.Any(a => (a.Title + " " + a.Message).Contains(text)), "alert '" + text + "'; alerts: " + string.Join(" / ", StandInPlatform.Alerts.Select(a => a.Title + ": " + a.Message)));
+        }
+
+        protected void Upload(Page page, string alert)
+        {
+            var file = Path.Combine(Path.GetTempPath(), "nric-" + Path.GetRandomFileName() + ".png");
+            File.WriteAllBytes(file, HospitalStore.QRCodePng("NRIC"));
+            CrossMedia.Current.NextPhotoPath = file;
+            StandInPlatform.QueueAnswer("Photo Library");
+            Click(page, "Btn_AddNewUpload");
+            WaitUntil(() => CrossMedia.Current.NextPhotoPath == null && Named<Button>(page, "Btn_UploadPhoto").IsVisible, "the picked photo");
+            Expect(() => Click(page, "Btn_UploadPhoto"), alert);
+            WaitUntil(() => !Named<ActivityIndicator>(page, "ActIndicator").IsRunning, "the overlay hidden");
+            File.Delete(file);
+        }
+
+        protected void Expect(Action act, string text)
+        {
+            var n = StandInPlatform.Alerts.Count;
+            act();
+            WaitUntil(() => StandInPlatform.Alerts.Skip(n).Any(a => (a.Title + " " + a.Message).Contains(text)), "alert '" + text + "'");
         }
 
         protected void Settle() => StandInPlatform.PumpIdle(TimeSpan.FromMilliseconds(300), Timeout);

@@ -138,13 +138,7 @@ namespace GALRERIO.Tests
             Assert.Equal((null, "Pending"), (appt.ApptAttachment1, appt.CSARegisterStatus));
 
             Unreachable(u => u.AbsolutePath.StartsWith("/api/Files/"));
-            CrossMedia.Current.NextPhotoPath = photo;
-            StandInPlatform.QueueAnswer("Photo Library");
-            Click(docs, "Btn_AddNewUpload");
-            WaitUntil(() => Named<Button>(docs, "Btn_UploadPhoto").IsVisible, "the chosen photo");
-            Click(docs, "Btn_UploadPhoto");
-            WaitForAlert("Connection refused");
-            WaitUntil(() => !Named<ActivityIndicator>(docs, "ActIndicator").IsRunning, "the overlay hidden");
+            Upload(docs, "Connection refused");
             Assert.Null(Named<Image>(docs, "ApptAttachment1").Source);
             Unreachable(null);
             File.Delete(photo);

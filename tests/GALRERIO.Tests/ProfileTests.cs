@@ -1,11 +1,9 @@
-using System.IO;
 using System.Linq;
 using FormsPlatform;
 using GALRERIO.Helpers;
 using GALRERIO.Views;
 using GALRERIO.Views.DetailViews;
 using Newtonsoft.Json;
-using Plugin.Media;
 using WebAPI;
 using Xamarin.Forms;
 using Xunit;
@@ -29,26 +27,6 @@ namespace GALRERIO.Tests
         {
             StandInPlatform.Run(() => Tap(Named<Label>(page, label)));
             return WaitFor<T>();
-        }
-
-        protected void Upload(Page page, string alert)
-        {
-            var file = Path.Combine(Path.GetTempPath(), "nric-" + Path.GetRandomFileName() + ".png");
-            File.WriteAllBytes(file, HospitalStore.QRCodePng("NRIC"));
-            CrossMedia.Current.NextPhotoPath = file;
-            StandInPlatform.QueueAnswer("Photo Library");
-            Click(page, "Btn_AddNewUpload");
-            WaitUntil(() => CrossMedia.Current.NextPhotoPath == null && Named<Button>(page, "Btn_UploadPhoto").IsVisible, "the picked photo");
-            Expect(() => Click(page, "Btn_UploadPhoto"), alert);
-            WaitUntil(() => !Named<ActivityIndicator>(page, "ActIndicator").IsRunning, "the overlay hidden");
-            File.Delete(file);
-        }
-
-        protected void Expect(System.Action act, string text)
-        {
-            var n = StandInPlatform.Alerts.Count;
-            act();
-            WaitUntil(() => StandInPlatform.Alerts.Skip(n).Any(a => (a.Title + " " + a.Message).Contains(text)), "alert '" + text + "'");
         }
 
         // Saves a self-paying booking for the patient through NewAppointment; answers the page's first alert.
