@@ -34,10 +34,10 @@ namespace GALRERIO.Views
                 return;
             }
             
-            Models.DoctorProfile vm = new Models.DoctorProfile();
-            vm = (Models.DoctorProfile)e.SelectedItem;
+            Models.DoctorProfile selectedDoctor = new Models.DoctorProfile();
+            selectedDoctor = (Models.DoctorProfile)e.SelectedItem;
 
-            (Application.Current.MainPage as MasterDetailPage).Detail.Navigation.PushAsync(new NewAppointment(vm));
+            (Application.Current.MainPage as MasterDetailPage).Detail.Navigation.PushAsync(new NewAppointment(selectedDoctor));
 
             //Deselect Item
             ((ListView)sender).SelectedItem = null;

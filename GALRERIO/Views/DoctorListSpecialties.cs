@@ -89,14 +89,14 @@ namespace GALRERIO.Views
                 return;
             }
 
-            GALRERIO.Models.DoctorSpecialties selectedDoctor = new Models.DoctorSpecialties();
+            GALRERIO.Models.DoctorSpecialties selectedSpecialties = new Models.DoctorSpecialties();
             // The cast assumes every list item is a DoctorSpecialties; any other item type throws
             // InvalidCastException here.
-            selectedDoctor = (GALRERIO.Models.DoctorSpecialties)e.SelectedItem;
+            selectedSpecialties = (GALRERIO.Models.DoctorSpecialties)e.SelectedItem;
 
             // DoctorList reads the chosen specialty from this application property, so it must be
             // set before the page is pushed.
-            Application.Current.Properties["SelectedSpecialties"] = selectedDoctor.Specialties;
+            Application.Current.Properties["SelectedSpecialties"] = selectedSpecialties.Specialties;
             ((MasterDetailPage)Application.Current.MainPage).Detail.Navigation.PushAsync(new DoctorList());
             ((ListView)sender).SelectedItem = null;
         }

@@ -2,19 +2,12 @@ using System.Net.Http.Headers;
 using System.Net.Http;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
-using System.Net.Http.Headers;
 using System;
-using System.Net.Http.Headers;
 using Xamarin.Forms.Xaml;
-using System.Net.Http;
 using System.Net.NetworkInformation;
-using System.Net.Http.Headers;
 using Newtonsoft.Json;
-using System.Net.Http.Headers;
 using Xamarin.Essentials;
-using System;
 
-using Xamarin.Forms;
 using GALRERIO.Services;
 using GALRERIO.Models;
 

@@ -154,11 +154,11 @@ namespace GALRERIO.Views
                 return;
             }
 
-            var _mediaFile2 = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions { PhotoSize = PhotoSize.Full, CompressionQuality = 92 });
+            var file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions { PhotoSize = PhotoSize.Full, CompressionQuality = 92 });
      
             // A cancelled pick returns null. This is stored before the check, so the earlier
             // selection is dropped, but the page stays on the document grid.
-            _mediaFile = _mediaFile2;
+            _mediaFile = file;
             if (_mediaFile == null)
                 return;
 
@@ -168,7 +168,7 @@ namespace GALRERIO.Views
             Btn_UploadPhoto.IsVisible = true;
             // FromStream takes a factory, so GetStream is called again each time the image loads.
             // It reads this pick's file, so a slot that takes this source keeps showing it.
-            FileImage.Source = ImageSource.FromStream(() => { return _mediaFile2.GetStream(); });
+            FileImage.Source = ImageSource.FromStream(() => { return file.GetStream(); });
         }
         async void SelectPhotoFromCamera()
         {
@@ -181,7 +181,7 @@ namespace GALRERIO.Views
             }
             // The photo is stored in the AttachDoc folder under the appointment code. A second
             // capture for the same appointment asks for the same name.
-            var _mediaFile2 = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
+            var file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
             {
                 Directory = "AttachDoc",
                 Name = _appointmentTable.AppointmentCode + ".jpg",
@@ -189,7 +189,7 @@ namespace GALRERIO.Views
                 CompressionQuality = 92
             });
 
-            _mediaFile = _mediaFile2;
+            _mediaFile = file;
             if (_mediaFile == null)
                 return;
 
@@ -197,7 +197,7 @@ namespace GALRERIO.Views
             SelectedDocStack.IsVisible = true;
             Btn_AddNewUpload.IsVisible = false;
             Btn_UploadPhoto.IsVisible = true;
-            FileImage.Source = ImageSource.FromStream(() => { return _mediaFile2.GetStream(); });
+            FileImage.Source = ImageSource.FromStream(() => { return file.GetStream(); });
         }
         private void AddNewDocOnClickAsync(object sender, System.EventArgs e)
         {

@@ -57,7 +57,6 @@ namespace GALRERIO.Views
         private void OnPickerAppointmentDateSelectedIndexChanged(object sender, EventArgs e)
         {
             var picker = (Picker)sender;
-            var index = picker.SelectedItem;
             DoctorAvailableApptDate doctorAvailableApptDate = new DoctorAvailableApptDate();
 
             doctorAvailableApptDate = (DoctorAvailableApptDate)picker.SelectedItem;

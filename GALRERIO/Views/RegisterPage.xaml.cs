@@ -260,7 +260,7 @@ namespace GALRERIO.Views
             }
             else
             {
-                memberProfile.MobileNo = Entry_MobileNo.Text;;
+                memberProfile.MobileNo = Entry_MobileNo.Text;
             }
 
             memberProfile.EmailAddress = Entry_Email.Text;

@@ -117,7 +117,7 @@ namespace GALRERIO.Views
                         // the texts in InitFunction.
                         if (_memberProfile.IsExistingPatient == "Yes")
                         {
-                            APIServicesCheckIsValidActivationCode<MemberProfile> aPIServicesCheckIsValidActivationCode = new APIServicesCheckIsValidActivationCode<MemberProfile>(); ;
+                            APIServicesCheckIsValidActivationCode<MemberProfile> aPIServicesCheckIsValidActivationCode = new APIServicesCheckIsValidActivationCode<MemberProfile>();
                             var isValidMemberCode = await aPIServicesCheckIsValidActivationCode.PostAsync(_memberProfile);
                             // Only the exact string "OK" counts as valid; any other reply,
                             // including an empty one, is treated as a wrong code.
@@ -141,7 +141,7 @@ namespace GALRERIO.Views
                         }
                         else
                         {
-                            APIServicesCheckIsValidMemberCode<MemberProfile> aPIServicesCheckIsValidMemberCode = new APIServicesCheckIsValidMemberCode<MemberProfile>(); ;
+                            APIServicesCheckIsValidMemberCode<MemberProfile> aPIServicesCheckIsValidMemberCode = new APIServicesCheckIsValidMemberCode<MemberProfile>();
                             var isValidMemberCode = await aPIServicesCheckIsValidMemberCode.PostAsync(_memberProfile);
                             if (isValidMemberCode == "OK")
                             {

@@ -113,11 +113,11 @@ namespace GALRERIO.Views
 
                 using var request = new HttpRequestMessage(HttpMethod.Post, url);
                 request.Content = new FormUrlEncodedContent(pairs);
-                using HttpClient client_2 = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 string content;
                 try
                 {
-                    using var response = await client_2.SendAsync(request);
+                    using var response = await httpClient.SendAsync(request);
                     content = await response.Content.ReadAsStringAsync();
                 }
                 catch (Exception ex)
